@@ -19,6 +19,7 @@ public static class Program
         }
         Scenes.Register(string.Join(" ", rest.GetRange(1, rest.Count - 1)));
         Host.LoadFirstScene(rest[0]);
+        Host.RunFrames(1);
         string gui = "";
         string line;
         while ((line = Console.ReadLine()) != null) {

@@ -547,6 +547,7 @@ public class GameCtrl : MonoBehaviour {
 		// already have been advanced before this runs.
 		_currentCube = _currentCubeTemp;//建立正式发射物cube
 		_currentCube.name = "currentCube";//重命名
+		_currentCube.GetComponent<CubeCtrl>().SetType((GlobalConstants.CubeType)(int)_cubeQueue[0]);
 		userCubeArray.Add(_currentCube);//加入用户中发射物数组
 	}
 	

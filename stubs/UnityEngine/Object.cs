@@ -109,7 +109,6 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform { get { return gameObject.transform; } }
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
-        public string tag { get { return gameObject.tag; } }
         public Rigidbody rigidbody { get { return gameObject.GetComponent<Rigidbody>(); } }
         public Renderer renderer { get { return gameObject.GetComponent<Renderer>(); } }
         public T GetComponent<T>() where T : class { return gameObject.GetComponent<T>(); }
