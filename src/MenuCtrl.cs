@@ -326,6 +326,7 @@ public class MenuCtrl : MonoBehaviour {
 
 	public void SidebarBack () {
 		sideBar.GetComponent<TweenPosition>().PlayReverse();
+		_menuShown = false;
 
 		// During the tutorial the stars and menu button stay locked.
 		if (!_onTutorial) {
