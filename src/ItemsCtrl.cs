@@ -56,7 +56,7 @@ public class ItemsCtrl : MonoBehaviour {
             return;
         }
 
-		if (_itemStarted == true || _gCtrl.GetGameEnd() == false) {
+		if (_itemStarted == true && _gCtrl.GetGameEnd() == false) {
 		    // Also guards GenerateItemType, which reads element 0.
 		    if (_glCtrl.currentStage.itemsChance.Length == 0) {
 		        return;
