@@ -226,7 +226,7 @@ public static class Scenes
     {
         Global();
 
-        GameObject camera = At(Make("Main Camera"), 0, 0);
+        GameObject camera = Make("Main Camera");
         camera.tag = "MainCamera";
         camera.transform.localPosition = new Vector3(0, 0, -10);
         camera.AddComponent<Camera>().orthographicSize = 5;

@@ -85,12 +85,12 @@ namespace UnityEngine
     public static class Application
     {
         public static int targetFrameRate { get; set; }
-        public static void LoadLevel(string name) { Host.LoadLevel(name, 0, null); }
+        public static void LoadLevel(string name) { Host.LoadLevel(name, null); }
 
         public static AsyncOperation LoadLevelAsync(string name)
         {
             AsyncOperation operation = new AsyncOperation();
-            Host.LoadLevel(name, 1, operation);
+            Host.LoadLevel(name, operation);
             return operation;
         }
 

@@ -102,10 +102,11 @@ namespace UnityEngine
             PlayerPrefs.Forget();
         }
 
-        internal static void LoadLevel(string name, float delay, AsyncOperation operation)
+        // An asynchronous load (one with an operation to report to) takes AsyncLoadTime.
+        internal static void LoadLevel(string name, AsyncOperation operation)
         {
             _pendingLoad = name;
-            _loadDue = Time.time + (delay > 0 ? AsyncLoadTime : 0);
+            _loadDue = Time.time + (operation != null ? AsyncLoadTime : 0);
             _loadOperation = operation;
         }
 
