@@ -34,13 +34,19 @@ public class MainGameTests : Play
 
     string Sprite(string name) { return Get<UISprite>(name).spriteName; }
 
-    // Holds the pointer over that column, lets go, then shoots and waits for the grid to settle.
+    // Holds the pointer over that column (64 px a world unit, centred) for two frames.
+    static Vector3 Aim(int column)
+    {
+        Vector3 at = new Vector3(568 + 64 * (Find("CubesRoot").transform.position.x + column * Get<CubeRootCtrl>("CubesRoot").cubeOffsetLocal), 100, 0);
+        Host.SetPointer(at, true);
+        Host.RunFrames(2);
+        return at;
+    }
+
+    // Aims, lets go, then shoots and waits for the grid to settle.
     void Shoot(int column, Type type, float settle = 1.5f)
     {
-        float x = 568 + 64 * (Find("CubesRoot").transform.position.x + column * Get<CubeRootCtrl>("CubesRoot").cubeOffsetLocal);
-        Host.SetPointer(new Vector3(x, 100, 0), true);
-        Host.RunFrames(2);
-        Host.SetPointer(new Vector3(x, 100, 0), false);
+        Host.SetPointer(Aim(column), false);
         Host.RunFrames(1);
         Ship().SetType(type);
         Click("BtnShoot");
@@ -100,9 +106,7 @@ public class MainGameTests : Play
     {
         Begin(1);
         Paint("GPGPGPG", "PGPGPGP", "GPGPGPG");
-        float x = 568 + 64 * (Find("CubesRoot").transform.position.x + 5 * 0.6f);
-        Host.SetPointer(new Vector3(x, 100, 0), true);
-        Host.RunFrames(2);
+        Aim(5);
         Assert.Equal(5, Get<ShooterCtrl>("Shooter").shootCoord.y);
         Assert.Equal(Get<CubeRootCtrl>("CubesRoot").GetLocalPos(new GlobalConstants.Coord { x = 3, y = 5 }).ToString(), Find("Indicator").transform.localPosition.ToString());
 

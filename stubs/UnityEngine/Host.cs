@@ -310,12 +310,10 @@ namespace UnityEngine
 
         static void Physics()
         {
+            List<Collider> colliders = new List<Collider>();
             foreach (GameObject go in Live()) {
                 Rigidbody rb = go.GetComponent<Rigidbody>();
                 if (rb != null && (rb.velocity.x != 0 || rb.velocity.y != 0 || rb.velocity.z != 0)) go.transform.position = go.transform.position + rb.velocity * FrameTime;
-            }
-            List<Collider> colliders = new List<Collider>();
-            foreach (GameObject go in Live()) {
                 foreach (Component c in go.components) {
                     if (c is Collider && ((Collider)c).enabled) colliders.Add((Collider)c);
                 }
