@@ -104,7 +104,7 @@ public static class Scenes
 
     static void BuildMenu()
     {
-        GlobalCtrl glCtrl = Global();
+        Global();
         Make("GreeDistSDK").AddComponent<GreeDistSDKCtrl>();
         GameObject sound = Make("SoundCtrl");
         sound.AddComponent<MenuSoundCtrl>().sourceSEButton = Sound(sound, "se_button");
@@ -144,7 +144,9 @@ public static class Scenes
         Button("BtnHelp", sideBar, true, menuCtrl, "ShowHelp");
         Button("BtnReview", sideBar, true, menuCtrl, "StartReview");
         Button("BtnShare", sideBar, true, menuCtrl, "StartShare");
-        Button("BtnReset", sideBar, true, glCtrl, "ResetUser");
+        // The GlobalCtrl live when tapped: after a stage, this scene's copy has removed itself.
+        Button("BtnReset", sideBar, true, null).GetComponent<UIButton>().onClick.Add(
+            new EventDelegate(() => GameObject.FindWithTag("GlobalCtrl").GetComponent<GlobalCtrl>().ResetUser()));
 
         GameObject loading = Make("Loading", null, false);
         Sprite(loading, "loading01");
@@ -246,7 +248,7 @@ public static class Scenes
         soundCtrl.sourceSEClearDebris = new[] { Sound(sound, "se_debris0"), Sound(sound, "se_debris1"), Sound(sound, "se_debris2") };
         soundCtrl.sourceSEAttack = new[] { Sound(sound, "se_attack0"), Sound(sound, "se_attack1") };
 
-        GameObject earth = At(Make("Earth"), 0, -9);
+        GameObject earth = At(Make("Earth", null, false), 0, -9);
         earth.AddComponent<Renderer>().material = new Material("earth");
         EarthCtrl earthCtrl = earth.AddComponent<EarthCtrl>();
         earthCtrl.normalSpeed = 10;
@@ -257,7 +259,7 @@ public static class Scenes
         cubesRoot.AddComponent<CubeRootCtrl>().cubeOffsetLocal = 0.6f;
         cubesRoot.AddComponent<Animator>();
         GameObject indicator = Make("Indicator", cubesRoot);
-        GameObject shooter = At(Make("Shooter", gamePlane), 0, -4);
+        GameObject shooter = At(Make("Shooter", gamePlane, false), 0, -4);
         indicator.AddComponent<IndicatorCtrl>().shooter = shooter;
         Make("IndicatorBall", indicator).AddComponent<IndicatorBallCtrl>();
         ShooterCtrl shooterCtrl = shooter.AddComponent<ShooterCtrl>();
@@ -289,7 +291,7 @@ public static class Scenes
         itemsCtrl.itemWallRight = Wall("WallRight", ui, 568, 0, 20, 2000);
         Wall("WallEnd", ui, 0, -340, 2000, 20);
         Wall("UISpaceship", ui, 0, -250, 200, 80);
-        GameObject btnShoot = Button("BtnShoot", ui, true, gameCtrl, "ShootCube");
+        GameObject btnShoot = Button("BtnShoot", ui, false, gameCtrl, "ShootCube");
         uiCtrl.btnGauge = Button("BtnGauge", ui, true, gameCtrl, "TriggerGuage");
         GameObject pausePanel = Make("PausePanel", ui, false);
         uiCtrl.btnPause = Button("BtnPause", ui, true, gameCtrl, "GamePause");

@@ -70,10 +70,12 @@ public class MainGameTests : Play
         Assert.True(Printed("audio play: bgm1"));
 
         Assert.True(Find("Tutorial1").activeSelf);
+        AssertPlayObjectsShown(false);
         Wait(13);
         Assert.Equal(3, Rows());
         Click("BtnCloseTutorial");
         Assert.False(Find("Tutorial1").activeSelf);
+        AssertPlayObjectsShown(true);
         Assert.Equal(1, PlayerPrefs.GetInt("user_tutorial1"));
 
         Click("BtnPause");
@@ -81,7 +83,13 @@ public class MainGameTests : Play
         Wait(0.6f);
         _gameCtrl = Get<GameCtrl>("GameCtrl");
         Assert.False(Find("Tutorial1").activeSelf);
+        AssertPlayObjectsShown(true);
         Assert.Equal(3, Rows());
+    }
+
+    static void AssertPlayObjectsShown(bool shown)
+    {
+        foreach (string name in new[] { "Earth", "Shooter", "BtnShoot" }) Assert.Equal(shown, GameObject.Find(name) != null);
     }
 
     [Fact]

@@ -68,6 +68,20 @@ public class MenuTests : Play
 
         Click("BtnReset");
         Assert.Equal("inited=1 stage=3 tutorial0=1 tutorial1=0 tutorial2=0 tutorial3=0 tutorial4=0", Saved());
+
+        // After a stage, BtnReset resets the GlobalCtrl kept from it, so stage 1 shows its tutorial again.
+        Click("Star1");
+        Wait(1);
+        Click("BtnCloseTutorial");
+        Click("BtnPause");
+        Click("BtnToMenu");
+        Wait(1);
+        Click("BtnMenu");
+        Click("BtnReset");
+        Click("BtnBack");
+        Click("Star1");
+        Wait(1);
+        Assert.True(Find("Tutorial1").activeSelf);
     }
 
     [Fact]
