@@ -251,11 +251,14 @@ public class GameCtrl : MonoBehaviour {
 		_timePauseBegin = Time.time;
 		_timePauseAdded = false;
 		_pause = true;	//设置暂停布尔值
-		foreach (GameObject item in GameObject.FindGameObjectsWithTag("Item")) {
-			item.GetComponent<ItemCtrl>().StopMoving();	
-		}
-		foreach (GameObject item in GameObject.FindGameObjectsWithTag("Meteor")) {
-			item.GetComponent<MeteorCtrl>().StopMoving();	
+		// The time item has already stopped them, and a second stop would lose their speed.
+		if(_timeStoped == false){
+			foreach (GameObject item in GameObject.FindGameObjectsWithTag("Item")) {
+				item.GetComponent<ItemCtrl>().StopMoving();	
+			}
+			foreach (GameObject item in GameObject.FindGameObjectsWithTag("Meteor")) {
+				item.GetComponent<MeteorCtrl>().StopMoving();	
+			}
 		}
 		_uiCtrl.StopTimeBar();//停止时间条，使其不在计时
 		cubesRoot.GetComponent<Animator>().speed = 0;//停止Anim，使Cube矩阵停止运动
@@ -265,6 +268,10 @@ public class GameCtrl : MonoBehaviour {
 	public void GameBackNormalSpeed(){
 
 		_pause = false;	//设置非暂停布尔值
+		// While the time item runs, UserItemTimeEnd resumes the items, meteors and grid.
+		if(_timeStoped){
+			return;
+		}
 		foreach (GameObject item in GameObject.FindGameObjectsWithTag("Item")) {
 			item.GetComponent<ItemCtrl>().ResumeMoving();	
 		}
@@ -397,6 +404,8 @@ public class GameCtrl : MonoBehaviour {
 	public void StartTutorial(){
 		// Pausing through _pause stops Update, so the drop timer and shooting stay frozen while
 		// the tutorial shows.
+		_timePauseBegin = Time.time;
+		_timePauseAdded = false;
 		_pause = true;//设置游戏为暂停状态，即update停止
 		_uiCtrl.StartToShowTutorial();//开始显示教程
 	}
@@ -723,11 +732,13 @@ public class GameCtrl : MonoBehaviour {
 	//更新Cube矩阵的最后步骤
 	private void UpdateCubeGridEnd(){//一
 		
-		// The loss check runs before the win check in UpdateClearNum, so a shot that fills the
-		// second-highest row loses even if it also reaches the clear target.
+		// The loss check runs first and a lost game skips UpdateClearNum, so a shot that fills
+		// the second-highest row loses even if it also reaches the clear target.
 		CheckAfterAddingCube();	//检查确认Cube矩阵是否改变，从而进行底线检查背景音乐变化检查
 		UpdateGridCubeQueue();//更新发射队列中下一条要发射物
-		UpdateClearNum();//根据消除状况更新关卡得分
+		if(_gameEnd == false){
+			UpdateClearNum();//根据消除状况更新关卡得分
+		}
 		_onShooting = false;	//将_onsShooting值修改为false，开启下一条发射物发射
 		_timeAfterShooting = Time.time;	//获得时间，记录时间段
 		// The time the shot took is added to _startTime, so resolving a shot does not count toward
@@ -1300,16 +1311,16 @@ public class GameCtrl : MonoBehaviour {
 		yield return new WaitForSeconds(itemTimeDuration);//过了固定时间之后
 		earth.GetComponent<EarthCtrl>().SpeedUp();//地球速度恢复原来值
 		_timeStoped = false;//标志位复原
-		foreach (GameObject item in GameObject.FindGameObjectsWithTag("Item")) {
-			item.GetComponent<ItemCtrl>().ResumeMoving();
-		}
-		foreach (GameObject item in GameObject.FindGameObjectsWithTag("Meteor")) {
-			item.GetComponent<MeteorCtrl>().ResumeMoving();
-		}
 		
-		// The grid animation speed is restored only if the game is not paused. Otherwise
-		// GameBackNormalSpeed restores it.
+		// Items, meteors and the grid animation resume only if the game is not paused. Otherwise
+		// GameBackNormalSpeed resumes them.
 		if(_pause == false){
+			foreach (GameObject item in GameObject.FindGameObjectsWithTag("Item")) {
+				item.GetComponent<ItemCtrl>().ResumeMoving();
+			}
+			foreach (GameObject item in GameObject.FindGameObjectsWithTag("Meteor")) {
+				item.GetComponent<MeteorCtrl>().ResumeMoving();
+			}
 			cubesRoot.GetComponent<Animator>().speed = _glCtrl.currentStage.cubeMoveLeftRightSpeed;
 		}
 	}

@@ -12,7 +12,7 @@ public class GlobalCtrl : MonoBehaviour {
     /// </summary>
     void Awake () {
         // 중복된 인스턴스는 삭제한다
-        if (GameObject.FindWithTag("GlobalCtrl") != null && GameObject.FindWithTag("GlobalCtrl") != this.gameObject) {
+        if (GameObject.FindGameObjectsWithTag("GlobalCtrl").Length > 1) {
             Destroy(this.gameObject);
         }
 

@@ -4,11 +4,9 @@ public class GreeDistSDKCtrl : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-        GameObject sdk = GameObject.Find("GreeDistSDK");
-
         // Another GreeDistSDK object makes this one a duplicate. Only the survivor sets the user
         // id.
-        if (sdk != null && sdk != this.gameObject) {
+        if (FindObjectsOfType(typeof(GreeDistSDKCtrl)).Length > 1) {
             Destroy(this.gameObject);
             return;
         }

@@ -100,7 +100,7 @@ public class ItemCtrl : MonoBehaviour
             this.rigidbody.velocity = v;
         }
         else if (g_col.name.Equals("WallEnd")) {
-            Destroy(this.gameObject);
+            this.DestroyItem();
         }
 
         else if (g_col.name.Equals("UISpaceship")) {
@@ -112,7 +112,7 @@ public class ItemCtrl : MonoBehaviour
 
 	/* destroy item */
     void DestroyItem() {
-        Destroy(this.gameObject);
+        GameObject.FindWithTag("GameCtrl").GetComponent<ItemsCtrl>().DestroyItem(this.gameObject);
     }
 
 	/* stop item */

@@ -105,6 +105,9 @@ public class MenuCtrl : MonoBehaviour {
 			} else {
 				circle.GetComponent<UISprite>().spriteName = "pagecircle_off";
 			}
+			if (tutorialPagesCircles[i] != null) {
+				Destroy(tutorialPagesCircles[i]);
+			}
 			tutorialPagesCircles[i] = circle;
 		}
 	}
@@ -284,7 +287,7 @@ public class MenuCtrl : MonoBehaviour {
 	public void EnableStages (bool enable) {
 		StarCtrl[] childs = stars.GetComponentsInChildren<StarCtrl>();
 		foreach (StarCtrl child in childs) {
-			if (enabled) {
+			if (enable) {
 				if (child.stageNum <= _glCtrl.user.stage) {
 					child.enabled = enable;
 				}

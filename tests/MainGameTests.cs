@@ -223,6 +223,25 @@ public class MainGameTests : Play
     }
 
     [Fact]
+    public void AShotThatFillsTheLosingRowLosesEvenWhenItsClearsReachTheTarget()
+    {
+        Begin(1, clearCubeNum: 3);
+        Paint("", "", "BB");
+        Shoot(0, Type.Cube_Yellow);
+        Shoot(1, Type.Cube_Yellow);
+        for (int i = 0; i < 4; i++) {
+            Host.ReleaseKey(KeyCode.Space);
+            Host.RunFrames(1);
+        }
+        Paint("", "", "", "", ".G", "GRG", "GRG", "BR");
+        Shoot(0, Type.Cube_Yellow);
+        Assert.Null(Cube(7, 1));
+        Assert.True(Find("GameOver").activeSelf);
+        Assert.False(Find("GameClear").activeSelf);
+        Assert.Equal(1, PlayerPrefs.GetInt("user_stage"));
+    }
+
+    [Fact]
     public void AFullGaugeBlastEmptiesThePressureRowAndTheStageMusicComesBack()
     {
         Begin(1);

@@ -28,6 +28,13 @@ namespace UnityEngine
         public static void Destroy(Object obj, float t) { if (obj != null) Host.destroys.Add(new KeyValuePair<Object, float>(obj, Time.time + t)); }
         public static void DontDestroyOnLoad(Object obj) { GameObject go = Host.GameObjectOf(obj); if (go != null) go.transform.root.gameObject.kept = true; }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Host.Instantiate((GameObject)original, position, rotation); }
+
+        public static Object[] FindObjectsOfType(Type type)
+        {
+            List<Object> found = new List<Object>();
+            foreach (GameObject go in Host.Live()) found.AddRange(go.components.FindAll(c => type.IsInstanceOfType(c) && !c.destroyed));
+            return found.ToArray();
+        }
     }
 
     public sealed class GameObject : Object
