@@ -53,6 +53,15 @@ public class MainGameTests : Play
         Wait(settle);
     }
 
+    // Adds that many lines at the base through the Space key, a frame each.
+    static void AddLines(int count)
+    {
+        for (int i = 0; i < count; i++) {
+            Host.ReleaseKey(KeyCode.Space);
+            Host.RunFrames(1);
+        }
+    }
+
     int Rows() { return Enumerable.Range(0, _gameCtrl.GridMaxX).Count(x => Cube(x, 0) != null); }
 
     [Fact]
@@ -210,8 +219,7 @@ public class MainGameTests : Play
         Host.RunFrames(1);
         Assert.Equal(0.45f, _gameCtrl.GetCurrentCube().transform.localScale.x, 3);
 
-        Host.ReleaseKey(KeyCode.Space);
-        Host.RunFrames(1);
+        AddLines(1);
         Wait(12.5f);
         Assert.True(Printed("audio play: se_crash"));
         Assert.True(Find("GameOver").activeSelf);
@@ -229,10 +237,7 @@ public class MainGameTests : Play
         Paint("", "", "BB");
         Shoot(0, Type.Cube_Yellow);
         Shoot(1, Type.Cube_Yellow);
-        for (int i = 0; i < 4; i++) {
-            Host.ReleaseKey(KeyCode.Space);
-            Host.RunFrames(1);
-        }
+        AddLines(4);
         Paint("", "", "", "", ".G", "GRG", "GRG", "BR");
         Shoot(0, Type.Cube_Yellow);
         Assert.Null(Cube(7, 1));
@@ -245,10 +250,7 @@ public class MainGameTests : Play
     public void AFullGaugeBlastEmptiesThePressureRowAndTheStageMusicComesBack()
     {
         Begin(1);
-        for (int i = 0; i < 3; i++) {
-            Host.ReleaseKey(KeyCode.Space);
-            Host.RunFrames(1);
-        }
+        AddLines(3);
         Shoot(3, Type.Cube_Purple);
         Assert.True(Printed("audio play: bgm1_2"));
         for (int i = 0; i < 4; i++) Find("GameCtrl").SendMessage("UserItemGauge");
