@@ -113,19 +113,19 @@ public class GameCtrl : MonoBehaviour {
 
 		//销毁用户场内所导有中Item、Meteor、CommonShip、UFO、ShootingStar
 		foreach (GameObject item in GameObject.FindGameObjectsWithTag("Item")) {
-			_itemsCtrl.DestroyItem(item.gameObject);
+			_itemsCtrl.DestroyItem(item);
 		}		
 		foreach (GameObject item in GameObject.FindGameObjectsWithTag("Meteor")) {
-			Destroy(item.gameObject);
+			Destroy(item);
 		}
 		foreach (GameObject item in GameObject.FindGameObjectsWithTag("CommonShip")) {
-			Destroy(item.gameObject);
+			Destroy(item);
 		}
 		foreach (GameObject item in GameObject.FindGameObjectsWithTag("UFO")) {
-			Destroy(item.gameObject);
+			Destroy(item);
 		}
 		foreach (GameObject item in GameObject.FindGameObjectsWithTag("ShootingStar")) {
-			Destroy(item.gameObject);
+			Destroy(item);
 		}
 		
 		//销毁一个临时指示message对象
@@ -143,19 +143,19 @@ public class GameCtrl : MonoBehaviour {
 		
 		//销毁用户场内所有道具
 		foreach (GameObject item in GameObject.FindGameObjectsWithTag("Item")) {
-			_itemsCtrl.DestroyItem(item.gameObject);
+			_itemsCtrl.DestroyItem(item);
 		}		
 		foreach (GameObject item in GameObject.FindGameObjectsWithTag("Meteor")) {
-			Destroy(item.gameObject);
+			Destroy(item);
 		}
 		foreach (GameObject item in GameObject.FindGameObjectsWithTag("CommonShip")) {
-			Destroy(item.gameObject);
+			Destroy(item);
 		}
 		foreach (GameObject item in GameObject.FindGameObjectsWithTag("UFO")) {
-			Destroy(item.gameObject);
+			Destroy(item);
 		}
 		foreach (GameObject item in GameObject.FindGameObjectsWithTag("ShootingStar")) {
-			Destroy(item.gameObject);
+			Destroy(item);
 		}
 
 		_uiCtrl.ShowGameOver();	//显示game over指示	
@@ -343,7 +343,7 @@ public class GameCtrl : MonoBehaviour {
 		uiRoot = GameObject.Find("UI Root").GetComponent<UIRoot>();
 		// UI width follows the screen aspect at NGUI's fixed active height. For example, 1920x1080
 		// with activeHeight 640 gives about 1137.8 by 640.
-		uiWidth = (float)Screen.width/(float)Screen.height*uiRoot.activeHeight;
+		uiWidth = (float)Screen.width/Screen.height*uiRoot.activeHeight;
 		uiHight = uiRoot.activeHeight;
 
 		
@@ -488,7 +488,6 @@ public class GameCtrl : MonoBehaviour {
 			return;
 		}
 		
-		int i = 0;
 		for(int x = 0; x< g_lines; x++){
 			for(int y = 0; y< GridMaxY; y++){
 			
@@ -511,7 +510,6 @@ public class GameCtrl : MonoBehaviour {
 				tempGameObject.transform.localRotation = Quaternion.identity;//初始化旋转矩阵
 				
 				cubeGrid[x,y] = tempGameObject;//加入到Cube矩阵中
-				i++;//当前cube个数
 				
 			}
 		}
@@ -528,7 +526,7 @@ public class GameCtrl : MonoBehaviour {
 		_currentCube.transform.localScale = shooter.GetComponent<ShooterCtrl>().bornPoint.transform.localScale;	//初始化缩放阵
 		
 		_currentCube.GetComponent<CubeCtrl>().SetUserCube();//设置为玩家发射物
-		_currentCube.GetComponent<CubeCtrl>().SetType((GlobalConstants.CubeType)(int)_cubeQueue[0]);//设置发射物种类值
+		_currentCube.GetComponent<CubeCtrl>().SetType((GlobalConstants.CubeType)_cubeQueue[0]);//设置发射物种类值
 		
 		userCubeArray.Add(_currentCube);//加入用户中发射物数组
 		
@@ -546,7 +544,7 @@ public class GameCtrl : MonoBehaviour {
 		_currentCubeTemp.transform.localScale = shooter.GetComponent<ShooterCtrl>().bornPoint.transform.localScale;	//初始化缩放阵
 		
 		_currentCubeTemp.GetComponent<CubeCtrl>().SetUserCube();//设置为玩家发射物
-		_currentCubeTemp.GetComponent<CubeCtrl>().SetType((GlobalConstants.CubeType)(int)_cubeQueue[0]);//设置发射物种类值
+		_currentCubeTemp.GetComponent<CubeCtrl>().SetType((GlobalConstants.CubeType)_cubeQueue[0]);//设置发射物种类值
 		
 	}
 	
@@ -556,7 +554,7 @@ public class GameCtrl : MonoBehaviour {
 		// already have been advanced before this runs.
 		_currentCube = _currentCubeTemp;//建立正式发射物cube
 		_currentCube.name = "currentCube";//重命名
-		_currentCube.GetComponent<CubeCtrl>().SetType((GlobalConstants.CubeType)(int)_cubeQueue[0]);
+		_currentCube.GetComponent<CubeCtrl>().SetType((GlobalConstants.CubeType)_cubeQueue[0]);
 		userCubeArray.Add(_currentCube);//加入用户中发射物数组
 	}
 	
@@ -762,7 +760,6 @@ public class GameCtrl : MonoBehaviour {
 	//测试一个cube
 	private void TestCubeGrid(GameObject g_targetCube, ArrayList g_destroyArray){
 		
-		int cubeGridSize = GridMaxX*GridMaxY;
 		// Marks cells already visited by the flood fill, so no cube is added twice and the
 		// recursion ends.
 		int[,] tempCubeGridTest = new int[GridMaxX,GridMaxY];
@@ -870,7 +867,7 @@ public class GameCtrl : MonoBehaviour {
 							itHash.Add("time", cubeMoveTime);
 							itHash.Add("islocal", true);
 							itHash.Add("easetype", "easeInOutSine");	
-							iTween.MoveTo(cubeGrid[i,j].gameObject, itHash);
+							iTween.MoveTo(cubeGrid[i,j], itHash);
 							break;							
 						}							
 					}
@@ -977,9 +974,9 @@ public class GameCtrl : MonoBehaviour {
 				g_clearArray.Insert(0,_currentCube);
 			}
 			
-			// Enum values below 5 are treated as ordinary colours. The first cube in the group
-			// turns into Cube_Special_A and stays; the rest of the group is destroyed.
-			if((int)((GameObject)g_clearArray[0]).GetComponent<CubeCtrl>().type < 5){
+			// Types before Cube_Special_A are ordinary colours. The first cube in the group turns
+			// into Cube_Special_A and stays; the rest of the group is destroyed.
+			if(((GameObject)g_clearArray[0]).GetComponent<CubeCtrl>().type < GlobalConstants.CubeType.Cube_Special_A){
 				((GameObject)g_clearArray[0]).GetComponent<CubeCtrl>().SetType(GlobalConstants.CubeType.Cube_Special_A);
 				for(int i = 1; i < g_clearArray.Count; i++){
 					GameObject tempCube = (GameObject)g_clearArray[i];
@@ -1112,7 +1109,7 @@ public class GameCtrl : MonoBehaviour {
 			itHash.Add("time", addCubeLineTime);
 			itHash.Add("islocal", true);
 			itHash.Add("easetype", "easeInOutSine");	
-			iTween.MoveTo(cubeGrid[0,z].gameObject, itHash);
+			iTween.MoveTo(cubeGrid[0,z], itHash);
 			cubeGrid[0,z].transform.localRotation = Quaternion.identity;//旋转矩阵必须初始化
 			//开始遍历赋值，但不包含底部两行
 			for(int i = 1; i < GridMaxX; i++){
@@ -1141,7 +1138,7 @@ public class GameCtrl : MonoBehaviour {
 				itHash2.Add("time", addCubeLineTime);
 				itHash2.Add("islocal", true);
 				itHash2.Add("easetype", "easeInOutSine");	
-				iTween.MoveTo(cubeGrid[i,z].gameObject, itHash2);
+				iTween.MoveTo(cubeGrid[i,z], itHash2);
 			}
 		}
 	}

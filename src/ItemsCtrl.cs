@@ -45,9 +45,6 @@ public class ItemsCtrl : MonoBehaviour {
     // use for initialization
     void Start() {
         _gCtrl = GameObject.FindWithTag("GameCtrl").GetComponent<GameCtrl>();
-
-        BoxCollider boxLeft = itemWallLeft.GetComponent<BoxCollider>();
-        BoxCollider boxRight = itemWallRight.GetComponent<BoxCollider>();
     }
 
      void Update() {

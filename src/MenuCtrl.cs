@@ -170,7 +170,7 @@ public class MenuCtrl : MonoBehaviour {
 		StartCoroutine (NextPageCome());
 		while (step < pageChangeSteps) {
 			step ++;
-			pageCurrent.fillAmount = (float)(pageChangeSteps - step) / (float)pageChangeSteps;
+			pageCurrent.fillAmount = (float)(pageChangeSteps - step) / pageChangeSteps;
 			if (!_prePage) {
 				Vector3 localPos = pageCurrent.transform.localPosition;
 				localPos.x = oldPos.x - 380 * (1-pageCurrent.fillAmount);
@@ -213,7 +213,7 @@ public class MenuCtrl : MonoBehaviour {
 		int step = 0;
 		while (step < pageChangeSteps) {
 			step ++;
-			pageNext.fillAmount = (float)step / (float)pageChangeSteps;
+			pageNext.fillAmount = (float)step / pageChangeSteps;
 			if (!_prePage) {
 				Vector3 localPos = pageNext.transform.localPosition;
 				localPos.x = oldPos.x + 380 * (1-pageNext.fillAmount);
